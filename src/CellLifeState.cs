@@ -1,0 +1,7 @@
+namespace CellularWarfare
+{
+    public enum CellLifeState
+    {
+        Birth, Survival, Death, RemainDead
+    };
+}

@@ -1,0 +1,7 @@
+namespace CellularWarfare
+{
+    public enum CellType
+    {
+        Normal, Enemy, Null
+    };
+}

@@ -1,0 +1,7 @@
+namespace CellularWarfare
+{
+    public enum EditorTile
+    {
+        RemoveCell, Grass, Stone, Sea, Cell, Enemy
+    };
+}

@@ -1,0 +1,7 @@
+namespace CellularWarfare
+{
+    public enum GameMode
+    {
+        Playing, MapEditor, MainMenu, LevelSelect, Sandbox, Tutorial
+    };
+}

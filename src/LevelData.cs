@@ -1,0 +1,8 @@
+namespace CellularWarfare
+{
+    public struct LevelData
+    {
+        public string filename;
+        public string name;
+    }
+}

@@ -1,0 +1,7 @@
+namespace CellularWarfare
+{
+    public enum ScreenShotState
+    {
+        None, Rendering, Cropping
+    }
+}

@@ -1,0 +1,7 @@
+namespace CellularWarfare
+{
+    public enum TextEntryReason
+    {
+        None, Loading, Saving, EnteringName, NextMap
+    }
+}

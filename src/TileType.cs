@@ -1,0 +1,7 @@
+namespace CellularWarfare
+{
+    public enum TileType
+    {
+        Grass, Sea, Stone
+    };
+}
