@@ -3,8 +3,6 @@ using VBXSE;
 
 namespace CellularWarfare
 {
-    public enum EditorTile { RemoveCell, Grass, Sea, Stone, Cell, Enemy };
-    public enum CellType { Normal, Enemy }; 
     public class Cell
     {
         public bool isAlive = false;
