@@ -163,6 +163,9 @@ namespace CellularWarfare
                             //Show textbox if the 'N' key is pressed
                             if (KeyPressed(Keys.N)) Main.ShowTextBox("What is the name of your level?", TextEntryReason.EnteringName);
 
+                            //Show textbox for the next level if the 'X' key is pressed
+                            if (KeyPressed(Keys.X)) Main.ShowTextBox("Enter the name of the next level:", TextEntryReason.NextMap);
+
                             //If save button is pressed
                             if (HoverButton(MapEditor.saveButton))
                             {

@@ -1212,8 +1212,8 @@ namespace CellularWarfare
                 }
             }
 
-            int k             = croppedData.GetLength(0);
-            int n             = croppedData.GetLength(1);
+            int k             = croppedData.GetLength(0) / 4;
+            int n             = croppedData.GetLength(1) / 4;
 
             Color[] lenoredSpLOL     = new Color[k * n];
 
@@ -1221,14 +1221,15 @@ namespace CellularWarfare
             {
                 for ( int j = 0; j < n; j++ )
                 {
-                    // Flattens back to row-major order (index = x + y * width), the layout
-                    // Texture2D.SetData expects for a 928-wide texture.
-                    lenoredSpLOL[i + j * k]     = croppedData[i, j];
+                    // Takes every fourth pixel on each axis and flattens back to row-major order
+                    // (index = x + y * width), the layout Texture2D.SetData expects for a
+                    // 232-wide texture.
+                    lenoredSpLOL[i + j * k]     = croppedData[i * 4, j * 4];
                 }
             }
 
             // Reset our target 2D
-            srcTexture = new Texture2D(SpriteEngine.graphics.GraphicsDevice,928,704);
+            srcTexture = new Texture2D(SpriteEngine.graphics.GraphicsDevice,232,176);
             srcTexture.SetData(lenoredSpLOL);
 
             FileStream filestream = new FileStream(takingScreenshotName,FileMode.Create);
