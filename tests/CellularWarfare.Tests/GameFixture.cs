@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using CellularWarfare;
+using VBXSE;
 using Xunit;
 
 namespace CellularWarfare.Tests
@@ -14,6 +15,9 @@ namespace CellularWarfare.Tests
     {
         public Game1 game;
         public string folder;
+        // What the first frames showed, before any test changed the mode.
+        public GameMode modeAtStart;
+        public Sprite[] menuAtStart;
 
         public GameFixture()
         {
@@ -27,6 +31,8 @@ namespace CellularWarfare.Tests
             game = new Game1();
             game.IsFixedTimeStep = false;
             Frames(3);
+            modeAtStart = Main.currentMode;
+            menuAtStart = new Sprite[] { MainMenu.helpButton, MainMenu.levelSelectButton, MainMenu.mapEditButton, MainMenu.sandboxButton, MainMenu.exitButton };
         }
 
         public void Frames(int count)

@@ -17,13 +17,10 @@ namespace CellularWarfare.Tests
         [Fact]
         public void MainMenuIsUpAndEveryModeCanBeEnteredAndLeft()
         {
-            fixture.Frames(2);
-            Assert.Equal(GameMode.MainMenu, Main.currentMode);
-            Assert.NotNull(MainMenu.helpButton);
-            Assert.NotNull(MainMenu.levelSelectButton);
-            Assert.NotNull(MainMenu.mapEditButton);
-            Assert.NotNull(MainMenu.sandboxButton);
-            Assert.NotNull(MainMenu.exitButton);
+            Assert.Equal(1280, fixture.game.GraphicsDevice.Viewport.Width);
+            Assert.Equal(720, fixture.game.GraphicsDevice.Viewport.Height);
+            Assert.Equal(GameMode.MainMenu, fixture.modeAtStart);
+            Assert.All(fixture.menuAtStart, Assert.NotNull);
 
             Main.ChangeMode(GameMode.Sandbox);
             Main.ChangeMode(GameMode.MainMenu);
