@@ -50,6 +50,10 @@ namespace CellularWarfare.Tests
                 Assert.Equal("Aaa", names[2]);
                 Assert.Single(LevelSelect.clearOverlays);
                 Assert.Equal("1 move", Assert.Single(LevelSelect.movesOverlays).text);
+
+                // Input scrolls by the wheel's movement every frame; a short list stays put.
+                LevelSelect.Scroll(0);
+                Assert.Equal(LevelSelect.LEVEL_START_Y, LevelSelect.levelButtons[0].position.Y);
             }
             finally
             {
