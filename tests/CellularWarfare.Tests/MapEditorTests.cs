@@ -57,7 +57,7 @@ namespace CellularWarfare.Tests
                 Color[] cellColor = new Color[32 * 32];
                 cell.GetData(cellColor);
                 // Tile (7, 6) is 8 by 8 pixels at (56, 48) in the quarter-size thumbnail.
-                Assert.Equal(cellColor[0], pixels[60 + 52 * 232]);
+                Assert.Equal(cellColor[16 + 16 * 32], pixels[60 + 52 * 232]);
 
                 Main.textEntryReason = TextEntryReason.NextMap;
                 Main.enteredText = "";
