@@ -1092,7 +1092,9 @@ namespace CellularWarfare
                     }
                     else
                     {
-                        LoadMap(enteredText);
+                        // A loaded map becomes the level that play, a win and a restart name.
+                        if (LoadMap(enteredText)) currentLevel = enteredText;
+                        UpdateActionsText();
                     }
 
                     break;
@@ -1160,6 +1162,8 @@ namespace CellularWarfare
         {
             map.Nuke();
             map = new Map(MAP_DEFAULT_WIDTH, MAP_DEFAULT_HEIGHT);
+            ChangeLevelName(map.name);
+            UpdateActionsText();
         }
 
         /// <summary>

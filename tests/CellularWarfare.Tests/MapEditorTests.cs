@@ -63,6 +63,16 @@ namespace CellularWarfare.Tests
                 Main.enteredText = "";
                 Main.ConfirmEntry();
                 Assert.Equal("", Main.map.nextLevel);
+
+                // L in the editor makes the loaded level the one play names; C shows the new map.
+                Main.textEntryReason = TextEntryReason.Loading;
+                Main.enteredText = "_02";
+                Main.ConfirmEntry();
+                Assert.Equal("_02", Main.currentLevel);
+                Assert.Equal("2", Main.actionsText.text);
+                Main.ClearMap();
+                Assert.Equal("Unnamed Map", Main.levelNameText.text);
+                Assert.Equal("1", Main.actionsText.text);
             }
             finally
             {
