@@ -211,7 +211,7 @@ namespace CellularWarfare
                 try
                 {
                     // Open the binary reader
-                    fs = new FileStream(files[i].FullName, FileMode.Open);
+                    fs = new FileStream(files[i].FullName, FileMode.Open, FileAccess.Read);
                     BinaryReader br = new BinaryReader(fs);
                     // Start a new level data structure
                     LevelData ld = new LevelData();
@@ -316,7 +316,7 @@ namespace CellularWarfare
                     if (File.Exists(filename))
                     {
                         // Create the filestream
-                        FileStream fs = new FileStream(filename, FileMode.Open);
+                        using FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
                         // Create the sprite
                         Sprite sprite_img = SpriteEngine.CreateSprite(
                             Texture2D.FromStream(

@@ -898,7 +898,7 @@ namespace CellularWarfare
             {
                 byte[] mapData;
 
-                FileStream fs = new FileStream(path, FileMode.Open);
+                FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
                 BinaryReader fr = new BinaryReader(fs);
 
                 // The whole file is read in one go; the (int) cast assumes the file is smaller
@@ -1100,7 +1100,14 @@ namespace CellularWarfare
                     break;
                 case TextEntryReason.Saving:
 
-                    ExportMap(enteredText);
+                    try
+                    {
+                        ExportMap(enteredText);
+                    }
+                    catch (Exception)
+                    {
+                        SetErrorText("Could not save the level.");
+                    }
                     currentLevel = enteredText;
 
                     break;
@@ -1198,6 +1205,7 @@ namespace CellularWarfare
 
             Color[] orgData        = new Color[srcTexture.Width * srcTexture.Height];
             srcTexture.GetData( orgData );
+            screenshotTarget.Dispose();
             
             // 928 x 704 is the default map in pixels: 29 tiles * 32 = 928 wide, 22 tiles * 32 =
             // 704 high. A larger map would be cut off, and the source must be at least 176 + 928 =
@@ -1241,6 +1249,7 @@ namespace CellularWarfare
             // as a map thumbnail.
             srcTexture.SaveAsPng(filestream,232,176);
             filestream.Close();
+            srcTexture.Dispose();
 
             takingScreenshotName = "";
             screenShotState = ScreenShotState.None;
@@ -1325,6 +1334,7 @@ namespace CellularWarfare
             }
             catch(Exception)
             {
+                SetErrorText("Could not save cleared levels.");
             }
         }
 

@@ -38,7 +38,7 @@ namespace CellularWarfare
         public static int GetScore(string mapname)
         {
             try {
-                string result = FetchHTTP(server + "getscore.php?map=" + mapname);
+                string result = FetchHTTP(server + "getscore.php?map=" + Uri.EscapeDataString(mapname));
                 if (result.Contains("ERROR:"))     { Main.SetErrorText(result.Substring(7)); }
                 else if (result.Contains("FAIL:")) { return -1; } //do nothing
                 else                               { return Convert.ToInt32(result); }
@@ -49,7 +49,7 @@ namespace CellularWarfare
         public static void SubmitScore(string map, int moves)
         {
             try {
-                string result = FetchHTTP(server + "submitscore.php?map=" + map + "&moves=" + moves + "&version=3");
+                string result = FetchHTTP(server + "submitscore.php?map=" + Uri.EscapeDataString(map) + "&moves=" + moves + "&version=3");
                 if (result.Contains("ERROR:")) { Main.SetErrorText(result.Substring(7)); }
             } catch (Exception)                { Main.SetErrorText("Could not submit score."); }
             return;
@@ -62,8 +62,8 @@ namespace CellularWarfare
             try {
                 string result = "";
                 HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream resStream = response.GetResponseStream();
+                using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using Stream resStream = response.GetResponseStream();
                 byte[] buf = new byte[8192];
                 int count = -1;
                 while (count != 0)

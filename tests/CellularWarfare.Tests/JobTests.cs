@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using CellularWarfare;
 using Xunit;
 
@@ -54,6 +55,24 @@ namespace CellularWarfare.Tests
                 // Input scrolls by the wheel's movement every frame; a short list stays put.
                 LevelSelect.Scroll(0);
                 Assert.Equal(LevelSelect.LEVEL_START_Y, LevelSelect.levelButtons[0].position.Y);
+
+                // A player with no write rights on the levels still gets the list and plays them:
+                // this thread checks file rights as nobody until setfsuid(0).
+                Main.ChangeMode(GameMode.MainMenu);
+                Map before = Main.map;
+                setfsuid(65534);
+                try
+                {
+                    Main.ChangeMode(GameMode.LevelSelect);
+                    Assert.Equal(3, LevelSelect.loadedLevels.Count);
+                    Main.StartGameAtLevel("_02");
+                    Assert.NotSame(before, Main.map);
+                    Assert.Equal("Two Foes", Main.map.name);
+                }
+                finally
+                {
+                    setfsuid(0);
+                }
             }
             finally
             {
@@ -61,6 +80,9 @@ namespace CellularWarfare.Tests
                 File.Delete("levels/bad.cwl");
             }
         }
+
+        [DllImport("libc")]
+        internal static extern int setfsuid(uint fsuid);
 
         [Fact]
         public void PlayingTheFirstLevelWinsWithOneBirthAndStoresTheMoves()

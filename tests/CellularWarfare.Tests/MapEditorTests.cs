@@ -73,6 +73,20 @@ namespace CellularWarfare.Tests
                 Main.ClearMap();
                 Assert.Equal("Unnamed Map", Main.levelNameText.text);
                 Assert.Equal("1", Main.actionsText.text);
+
+                // A save into levels that can't be written says so, and the game goes on.
+                JobTests.setfsuid(65534);
+                try
+                {
+                    Main.textEntryReason = TextEntryReason.Saving;
+                    Main.enteredText = "locked";
+                    Main.ConfirmEntry();
+                }
+                finally
+                {
+                    JobTests.setfsuid(0);
+                }
+                Assert.Equal("Could not save the level.", Main.errorGText.text);
             }
             finally
             {
