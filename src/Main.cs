@@ -1224,30 +1224,30 @@ namespace CellularWarfare
                 }
             }
 
-            int k             = croppedData.GetLength(0) / 4;
-            int n             = croppedData.GetLength(1) / 4;
+            int thumbnailWidth  = croppedData.GetLength(0) / 4;
+            int thumbnailHeight = croppedData.GetLength(1) / 4;
 
-            Color[] lenoredSpLOL     = new Color[k * n];
+            Color[] thumbnailData = new Color[thumbnailWidth * thumbnailHeight];
 
-            for ( int i = 0; i < k; i++ )
+            for ( int i = 0; i < thumbnailWidth; i++ )
             {
-                for ( int j = 0; j < n; j++ )
+                for ( int j = 0; j < thumbnailHeight; j++ )
                 {
                     // Takes every fourth pixel on each axis and flattens back to row-major order
                     // (index = x + y * width), the layout Texture2D.SetData expects for a
                     // 232-wide texture.
-                    lenoredSpLOL[i + j * k]     = croppedData[i * 4, j * 4];
+                    thumbnailData[i + j * thumbnailWidth] = croppedData[i * 4, j * 4];
                 }
             }
 
             // Reset our target 2D
-            srcTexture = new Texture2D(SpriteEngine.graphics.GraphicsDevice,232,176);
-            srcTexture.SetData(lenoredSpLOL);
+            srcTexture = new Texture2D(SpriteEngine.graphics.GraphicsDevice,thumbnailWidth,thumbnailHeight);
+            srcTexture.SetData(thumbnailData);
 
             FileStream filestream = new FileStream(takingScreenshotName,FileMode.Create);
             // The PNG is written at 232x176, a quarter of the cropped size on each axis, to serve
             // as a map thumbnail.
-            srcTexture.SaveAsPng(filestream,232,176);
+            srcTexture.SaveAsPng(filestream,thumbnailWidth,thumbnailHeight);
             filestream.Close();
             srcTexture.Dispose();
 
