@@ -286,24 +286,24 @@ namespace CellularWarfare
                 int button_y = LEVEL_START_Y + (LEVEL_OFFSET_Y * row);
 
                 // Create a sprite button
-                Sprite sprite_temp = SpriteEngine.CreateMultiSprite(
+                Sprite sprite_button = SpriteEngine.CreateMultiSprite(
                     new string[] { "button_level", "button_level_highlight" },
                     button_x,
                     button_y
                 );
 
                 // Add it to the list
-                levelButtons.Add(sprite_temp);
+                levelButtons.Add(sprite_button);
 
                 // Create the text item
-                GText text_temp = SpriteEngine.CreateGText(
+                GText text_name = SpriteEngine.CreateGText(
                     ld.name,
                     Convert.ToInt32(button_x + 119 - SpriteEngine.spriteFont.MeasureString(ld.name).X / 2f),
                     button_y + 180
                 );
 
                 // Add it to the list
-                levelTexts.Add(text_temp);
+                levelTexts.Add(text_name);
 
                 // -->> Add image <<--
 
@@ -344,14 +344,14 @@ namespace CellularWarfare
                 if (Main.clearedLevels.ContainsKey(ld.filename))
                 {
                     // Add clear mark
-                    Sprite sprite_temp2 = SpriteEngine.CreateSprite(
+                    Sprite sprite_clear = SpriteEngine.CreateSprite(
                         "button_level_clearoverlay",
                         button_x,
                         button_y
                     );
-                    sprite_temp2.depth = -2f;
+                    sprite_clear.depth = -2f;
                     // Add it to the list
-                    clearOverlays.Add(sprite_temp2);
+                    clearOverlays.Add(sprite_clear);
 
                     // -->> Add move count text <<--
 
@@ -361,16 +361,16 @@ namespace CellularWarfare
                     string movesText = moves + " moves";
                     if (moves == 1) movesText = moves + " move";
                     // Determine the x pos
-                    int movesTextX = Convert.ToInt32(button_x + sprite_temp2.GetImage().Width / 2f - SpriteEngine.spriteFont.MeasureString(movesText).X / 2f);
+                    int movesTextX = Convert.ToInt32(button_x + sprite_clear.GetImage().Width / 2f - SpriteEngine.spriteFont.MeasureString(movesText).X / 2f);
                     // Add text
-                    GText text_temp2 = SpriteEngine.CreateGText(
+                    GText text_moves = SpriteEngine.CreateGText(
                         movesText,
                         movesTextX,
                         button_y + MOVETEXT_OFFSET_Y
                     );
-                    text_temp2.depth = -3f;
+                    text_moves.depth = -3f;
                     // Add it to the list
-                    movesOverlays.Add(text_temp2);
+                    movesOverlays.Add(text_moves);
                 }
                 // Attempt to retrieve world record
                 try
@@ -384,16 +384,16 @@ namespace CellularWarfare
                         // Add text
                         string record = "World record: " + score;
                         // Determine the x pos
-                        int recordX = Convert.ToInt32(button_x + sprite_temp.GetImage().Width / 2f - SpriteEngine.spriteFont.MeasureString(record).X / 2f);
+                        int recordX = Convert.ToInt32(button_x + sprite_button.GetImage().Width / 2f - SpriteEngine.spriteFont.MeasureString(record).X / 2f);
                         // Create obj
-                        GText text_temp3 = SpriteEngine.CreateGText(
+                        GText text_record = SpriteEngine.CreateGText(
                             record,
                             recordX,
                             button_y + RECORDTEXT_OFFSET_Y
                         );
-                        text_temp3.depth = -3f;
+                        text_record.depth = -3f;
                         // Add it to the list
-                        worldRecords.Add(text_temp3);
+                        worldRecords.Add(text_record);
                     }
                 }
                 catch (Exception)
