@@ -84,8 +84,8 @@ namespace CellularWarfare
         public static void UpdateServer(string moveMessage)
         {
             server = moveMessage.Substring(7);
-            const bool OVERWRITE_FILE = false;
-            StreamWriter writer = new StreamWriter("server.cfg", OVERWRITE_FILE);
+            const bool APPEND = false;
+            StreamWriter writer = new StreamWriter("server.cfg", APPEND);
             writer.WriteLine("//Sets the URL to the world record server. May be modified by the game if the server tells the client to.");
             writer.WriteLine("//Auto-updated on " + DateTime.Now.ToString("yyyy-MM-dd"));
             writer.WriteLine("url=" + server);
