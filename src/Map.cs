@@ -50,9 +50,9 @@ namespace CellularWarfare {
 
             for (int y1 = 0; y1 < height; y1++) {
                 for (int x1 = 0; x1 < width; x1++) {
-                    Tile s1 = new Tile(TileType.Grass);
-                    s1.sprite = Main.CreateTileSprite(x1, y1, "grass");
-                    tiles[x1, y1] = s1;
+                    Tile tile = new Tile(TileType.Grass);
+                    tile.sprite = Main.CreateTileSprite(x1, y1, "grass");
+                    tiles[x1, y1] = tile;
                 } 
             }
         }
@@ -109,13 +109,12 @@ namespace CellularWarfare {
 
             numberOfAllowedActions = binaryreader.ReadByte();
 
-            int nameLength = (int) binaryreader.ReadByte();
+            int nameLength = binaryreader.ReadByte();
             // The name goes to Main.ChangeLevelName; the name field of this map is not assigned
             // here.
-            string name1 = System.Text.Encoding.ASCII.GetString(binaryreader.ReadBytes(nameLength));
-            Main.ChangeLevelName(name1);
+            Main.ChangeLevelName(System.Text.Encoding.ASCII.GetString(binaryreader.ReadBytes(nameLength)));
 
-            int nextLevelLength = (int)binaryreader.ReadByte();
+            int nextLevelLength = binaryreader.ReadByte();
             // A zero length leaves nextLevel at whatever value it already had.
             if (nextLevelLength > 0) {
                 nextLevel = System.Text.Encoding.ASCII.GetString(binaryreader.ReadBytes(nextLevelLength));
