@@ -43,12 +43,12 @@ namespace CellularWarfare
             Main.cursor.position.Y = mouseY;
 
             //Convert to map cell position
-            int mapPosX = Convert.ToInt32(Math.Floor((mouseX - 176) / 32f));
+            int mapPosX = Convert.ToInt32(Math.Floor((mouseX - Main.MAP_OFFSET_X) / (float)Main.TILE_SIZE_X));
             // The grid starts 176 pixels right and 8 pixels down, with 32-pixel cells. For
             // example, mouseX 200 gives floor(24 / 32) = column 0, and mouseX 170 gives
             // floor(-0.1875) = -1. Math.Floor keeps pixels left of or above the grid negative, so
             // IsInBounds rejects them; truncation would turn them into column 0.
-            int mapPosY = Convert.ToInt32(Math.Floor((mouseY - 8) / 32f));
+            int mapPosY = Convert.ToInt32(Math.Floor((mouseY - Main.MAP_OFFSET_Y) / (float)Main.TILE_SIZE_Y));
 
             //Handle keyboard and mouse input
             //---------------------------------------------------------------

@@ -416,7 +416,7 @@ namespace CellularWarfare
             // rows, so max = 100 + (2 - 1.65) * 250 = 187.5, which Convert.ToInt32 rounds to 188
             // pixels of downward travel. Fewer than six buttons would give a negative max, which
             // would move the list on every call, so it is held at zero.
-            int max = Math.Max(0, Convert.ToInt32(100 + (Math.Floor((double)((float)levelButtons.Count / 3f)) - 1.65f) * LEVEL_OFFSET_Y));
+            int max = Math.Max(0, Convert.ToInt32(LEVEL_START_Y + (Math.Floor(levelButtons.Count / 3f) - 1.65f) * LEVEL_OFFSET_Y));
             // Scrolling never goes above the starting layout, so currentScroll stays at or below
             // zero.
             if (finalpos > 0)

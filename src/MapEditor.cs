@@ -130,7 +130,7 @@ namespace CellularWarfare
             else if (Main.map.tiles.GetLength(0) == 0)
                 reallocateMap = true;
             if (reallocateMap)
-                Main.map = new Map(29, 22);
+                Main.map = new Map(Main.MAP_DEFAULT_WIDTH, Main.MAP_DEFAULT_HEIGHT);
             Main.currentMode = GameMode.MapEditor;
             // Called before the overlay is enabled so the tile preview exists whenever the editor
             // is visible.
