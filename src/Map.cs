@@ -3,9 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using VBXSE;
 using System.Collections.Generic;
 
-public enum TileType { Null, Grass, Sea, Stone }
-public enum CellType { Null, Normal, Enemy }
-
 namespace CellularWarfare {
     /// <summary>
     /// Grid of tiles and cells indexed [x, y], with width and height kept alongside the arrays.

@@ -18,7 +18,7 @@ namespace CellularWarfare {
                 case TileType.Grass:
                     solid = false;
                     break;
-                // Sea is the only type that sets solid; Null keeps the default of false.
+                // Sea is the only type that sets solid.
                 case TileType.Sea:
                     solid = true;
                     break;
