@@ -854,9 +854,7 @@ namespace CellularWarfare
 
         public static Sprite CreateTileSprite(int x, int y, string name)
         {
-            Sprite tileSprite = VBXSE.SpriteEngine.CreateSprite(name, ConvertX(x), ConvertY(y), 1f);
-
-            return tileSprite;
+            return VBXSE.SpriteEngine.CreateSprite(name, ConvertX(x), ConvertY(y), 1f);
         }
 
         public static int ConvertX(int x)
