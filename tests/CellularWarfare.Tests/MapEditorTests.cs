@@ -75,7 +75,7 @@ namespace CellularWarfare.Tests
                 Assert.Equal("1", Main.actionsText.text);
 
                 // A save into levels that can't be written says so, and the game goes on.
-                JobTests.setfsuid(65534);
+                GameplayTests.setfsuid(65534);
                 try
                 {
                     Main.textEntryReason = TextEntryReason.Saving;
@@ -84,7 +84,7 @@ namespace CellularWarfare.Tests
                 }
                 finally
                 {
-                    JobTests.setfsuid(0);
+                    GameplayTests.setfsuid(0);
                 }
                 Assert.Equal("Could not save the level.", Main.errorGText.text);
             }

@@ -7,11 +7,11 @@ using Xunit;
 namespace CellularWarfare.Tests
 {
     [Collection("Game")]
-    public class JobTests
+    public class GameplayTests
     {
         private readonly GameFixture fixture;
 
-        public JobTests(GameFixture fixture)
+        public GameplayTests(GameFixture fixture)
         {
             this.fixture = fixture;
             fixture.Reset();
