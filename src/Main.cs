@@ -82,9 +82,9 @@ namespace CellularWarfare
         // Simulation timer
         private static float timer_current = 0;
         /// <summary>
-        /// The interval between generations in milliseconds: 430 + 6 = 436.
+        /// The interval between generations in milliseconds.
         /// </summary>
-        private static float timer_iteration = 430f + 6f;
+        private static float timer_iteration = 436f;
 
         // Used for death animation
         public static float deathTimer_current = 0;
